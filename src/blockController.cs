@@ -1,0 +1,63 @@
+using UnityEngine;
+
+public class blockController : MonoBehaviour
+{
+	public bool isBlack;
+
+	public GameObject splash;
+
+	private playerController player;
+
+	private interfaceController UI;
+
+	private void Start()
+	{
+		player = GameObject.FindGameObjectWithTag("Player").GetComponent<playerController>();
+		UI = GameObject.FindGameObjectWithTag("interfaceController").GetComponent<interfaceController>();
+	}
+
+	private void OnCollisionEnter(Collision collision)
+	{
+		if (collision.gameObject.tag == "transHelperSmall" || collision.gameObject.tag == "transpHelper")
+		{
+			if ((bool)player && player.isMoving)
+			{
+				if (isBlack && !player.cantDie && collision.gameObject.tag == "transHelperSmall")
+				{
+					player.transform.position = new Vector3(player.transform.position.x, collision.contacts[0].point.y + player.transform.localScale.y, player.transform.position.z);
+					player.isAlive = false;
+					player.isMoving = false;
+					player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, base.transform.position.y, player.gameObject.transform.position.z);
+					player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
+					player.isFalling = false;
+					UI.ShowPanelMenu(showHighscore: true, displayAds: false);
+				}
+				else if ((!isBlack || player.cantDie) && base.transform.parent != null && collision.gameObject.tag == "transpHelper")
+				{
+					StartCoroutine(base.transform.parent.GetComponent<parentBlockController>().DestroyPlatform());
+				}
+			}
+			else
+			{
+				splash.GetComponent<SpriteRenderer>().color = Core.GetSkinColor(PlayerPrefs.GetInt("SKIN"));
+				Vector3 position = collision.contacts[0].point;
+				position.y += 0.01f;
+				GameObject gameObject = Object.Instantiate(splash, position, splash.transform.rotation);
+				if (PlayerPrefs.GetInt("SOUND") != 1)
+				{
+					gameObject.GetComponent<AudioSource>().mute = true;
+				}
+				gameObject.transform.parent = base.transform.parent;
+				player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, base.transform.position.y, player.gameObject.transform.position.z);
+				player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
+				player.isFalling = false;
+				Object.Instantiate(player.splashEffect, collision.contacts[0].point, player.splashEffect.transform.rotation);
+			}
+		}
+	}
+
+	public void DestroyDelayed()
+	{
+		Object.Destroy(base.gameObject, 1.5f);
+	}
+}

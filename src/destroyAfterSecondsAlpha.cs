@@ -1,0 +1,51 @@
+using System.Collections;
+using UnityEngine;
+
+public class destroyAfterSecondsAlpha : MonoBehaviour
+{
+	public float delayTime = 8f;
+
+	public float alphaTime = 2f;
+
+	private Vector3 prevScale;
+
+	private void Awake()
+	{
+		prevScale = base.transform.localScale;
+	}
+
+	private void Start()
+	{
+		if (alphaTime > 0f)
+		{
+			StartCoroutine(FadeOut());
+		}
+		StartCoroutine(Destroy());
+	}
+
+	private void Update()
+	{
+	}
+
+	private IEnumerator Destroy()
+	{
+		yield return new WaitForSeconds(delayTime);
+		Object.Destroy(base.gameObject);
+	}
+
+	private IEnumerator FadeOut()
+	{
+		yield return new WaitForSeconds(delayTime - alphaTime);
+		float t = 0f;
+		Color c = GetComponent<SpriteRenderer>().color;
+		while (t < alphaTime)
+		{
+			t += Time.deltaTime;
+			float t2 = Mathf.Clamp01(t / alphaTime);
+			float a = Mathf.Lerp(1f, 0f, t2);
+			c.a = a;
+			GetComponent<SpriteRenderer>().color = c;
+			yield return null;
+		}
+	}
+}

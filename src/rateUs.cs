@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+public class rateUs : MonoBehaviour
+{
+	public string PackageName = "";
+
+	public int minValueRating = 4;
+
+	public int HoursWaitingForRate = 24;
+
+	private void Awake()
+	{
+		base.gameObject.SetActive(value: false);
+		if (!PlayerPrefs.HasKey("INSTALLDATE"))
+		{
+			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString());
+		}
+		ShowRatingPanel();
+	}
+
+	private void ShowRatingPanel()
+	{
+		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"));
+		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= (double)HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
+		{
+			base.gameObject.SetActive(value: true);
+		}
+	}
+
+	public void Rate(int rating)
+	{
+		PlayerPrefs.SetInt("RATESCORE", rating);
+		base.gameObject.SetActive(value: false);
+		if (rating >= minValueRating)
+		{
+			Application.OpenURL("market://details?id=" + PackageName);
+		}
+	}
+}
