@@ -30,7 +30,7 @@ public class blockController : MonoBehaviour
 					player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, base.transform.position.y, player.gameObject.transform.position.z);
 					player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
 					player.isFalling = false;
-					UI.ShowPanelMenu(showHighscore: true, displayAds: false);
+					UI.ShowPanelMenu(showRetry: true, showCompleted: false);
 				}
 				else if ((!isBlack || player.cantDie) && base.transform.parent != null && collision.gameObject.tag == "transpHelper")
 				{

@@ -1,0 +1,7 @@
+public enum GameStatus
+{
+    Menu,
+    Playing,
+    Retry,
+    Completed
+}
