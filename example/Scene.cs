@@ -264,7 +264,7 @@ public class Scene
 			s.Append(" (not interactable)");
 		}
 		s.AppendLine();
-		foreach (Transform child in t.GetComponentsInChildren<Transform>().Where(c => c.parent == t))
+		foreach (Transform child in t)
 		{
 			Describe(child, depth + 1, s);
 		}

@@ -53,11 +53,12 @@ namespace UnityEngine
 	{
 		private bool emitting;
 
-		public bool isPlaying;
-
 		public EmissionModule emission => new EmissionModule(this);
 
-		public void Play() => isPlaying = true;
+		// Nothing is drawn, so there is nothing to start.
+		public void Play()
+		{
+		}
 
 		public struct EmissionModule
 		{
