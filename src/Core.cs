@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GoogleMobileAds.Api;
 using UnityEngine;
 
@@ -58,12 +59,12 @@ public static class Core
 		interstitial = new InterstitialAd(interId);
 		interstitial.OnAdLoaded += HandleOnAdLoadedInter;
 		interstitial.LoadAd(CreateAdRequest());
-		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.ToString());
+		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public static void FakeViewInterstitial()
 	{
-		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.ToString());
+		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 	}
 
 	private static void HandleOnAdLoadedInter(object sender, EventArgs args)
@@ -79,7 +80,7 @@ public static class Core
 		try
 		{
 			float num = ((forceMinutesDif > 0f) ? forceMinutesDif : 1f);
-			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"))).TotalMinutes >= (double)num)
+			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"), CultureInfo.InvariantCulture)).TotalMinutes >= (double)num)
 			{
 				return true;
 			}
@@ -156,11 +157,11 @@ public static class Core
 	{
 		if (!PlayerPrefs.HasKey("INSTALLDATE"))
 		{
-			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString());
+			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 		}
 		if (!PlayerPrefs.HasKey("PREVAD"))
 		{
-			PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddMinutes(-5.0).ToString());
+			PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddMinutes(-5.0).ToString(CultureInfo.InvariantCulture));
 		}
 		if (!PlayerPrefs.HasKey("REWARD_STATUS"))
 		{

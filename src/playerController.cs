@@ -77,7 +77,7 @@ public class playerController : MonoBehaviour
     }
 
 
-    void FixedUpdate()
+    void Update()
     {
         if (!PSE.enabled && isAlive && isMoving)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class rateUs : MonoBehaviour
@@ -14,14 +15,14 @@ public class rateUs : MonoBehaviour
 		base.gameObject.SetActive(value: false);
 		if (!PlayerPrefs.HasKey("INSTALLDATE"))
 		{
-			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString());
+			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 		}
 		ShowRatingPanel();
 	}
 
 	private void ShowRatingPanel()
 	{
-		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"));
+		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"), CultureInfo.InvariantCulture);
 		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= (double)HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			base.gameObject.SetActive(value: true);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -74,6 +75,12 @@ public class JobTests : GameTest
 		Assert.NotEmpty(splashes);
 		Assert.All(splashes, s => Assert.Equal(Core.GetSkinColor(0), s.color));
 		Assert.All(Platforms.Where(p => p.destroyed), p => Assert.Empty(p.GetComponentsInChildren<blockController>()));
+		// At 100 frames a second every other frame has no physics step; a press and a release in a row are both seen.
+		EngineLoop.FrameTime = 0.01f;
+		Press(true);
+		Assert.True(scene.player.isMoving);
+		Press(false);
+		Assert.False(scene.player.isMoving);
 	}
 
 	[Fact]
@@ -197,7 +204,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void RatingPanelShowsADayAfterInstallAndGoodRatingsOpenTheStore()
 	{
-		PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.AddHours(-25).ToString());
+		PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.AddHours(-25).ToString(CultureInfo.InvariantCulture));
 		Launch();
 		Assert.True(Shown("panelRate"));
 		Click("star4");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,7 +127,7 @@ public class RuleTests : GameTest
 	{
 		Launch();
 		Assert.False(Shown("panelRate"));
-		PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.AddHours(-25).ToString());
+		PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.AddHours(-25).ToString(CultureInfo.InvariantCulture));
 		Launch();
 		Click("star3");
 		Assert.False(Shown("panelRate"));
@@ -137,9 +138,9 @@ public class RuleTests : GameTest
 	[Fact]
 	public void InterstitialIsAllowedOnlyAMinuteAfterTheLastOneSeen()
 	{
-		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddSeconds(-50).ToString());
+		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddSeconds(-50).ToString(CultureInfo.InvariantCulture));
 		Assert.False(Core.AllowInterstitial());
-		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddSeconds(-70).ToString());
+		PlayerPrefs.SetString("PREVAD", DateTime.UtcNow.AddSeconds(-70).ToString(CultureInfo.InvariantCulture));
 		Assert.True(Core.AllowInterstitial());
 		Core.FakeViewInterstitial();
 		Assert.False(Core.AllowInterstitial());
