@@ -80,7 +80,7 @@ public static class Core
 		try
 		{
 			float num = ((forceMinutesDif > 0f) ? forceMinutesDif : 1f);
-			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"), CultureInfo.InvariantCulture)).TotalMinutes >= (double)num)
+			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"), CultureInfo.InvariantCulture)).TotalMinutes >= num)
 			{
 				return true;
 			}
@@ -195,12 +195,12 @@ public static class Core
 
 	public static void PlaySoundProgressive(AudioClip clip)
 	{
-		if (UnityEngine.Time.time - lastProgressive > 0.5f)
+		if (Time.time - lastProgressive > 0.5f)
 		{
 			indexProgressive = 0;
 		}
-		lastProgressive = UnityEngine.Time.time;
-		Camera.main.GetComponent<AudioSource>().pitch = Math.Min(maxPitch, initialPitch + progressiveStep * (float)indexProgressive);
+		lastProgressive = Time.time;
+		Camera.main.GetComponent<AudioSource>().pitch = Math.Min(maxPitch, initialPitch + progressiveStep * indexProgressive);
 		if (PlayerPrefs.GetInt("SOUND") == 1)
 		{
 			Camera.main.GetComponent<AudioSource>().PlayOneShot(clip);

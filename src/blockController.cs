@@ -20,7 +20,7 @@ public class blockController : MonoBehaviour
 	{
 		if (collision.gameObject.tag == "transHelperSmall" || collision.gameObject.tag == "transpHelper")
 		{
-			if ((bool)player && player.isMoving)
+			if (player && player.isMoving)
 			{
 				if (isBlack && !player.cantDie && collision.gameObject.tag == "transHelperSmall")
 				{

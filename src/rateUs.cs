@@ -23,7 +23,7 @@ public class rateUs : MonoBehaviour
 	private void ShowRatingPanel()
 	{
 		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"), CultureInfo.InvariantCulture);
-		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= (double)HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
+		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			base.gameObject.SetActive(value: true);
 		}
