@@ -27,14 +27,14 @@ public class blockController : MonoBehaviour
 					player.transform.position = new Vector3(player.transform.position.x, collision.contacts[0].point.y + player.transform.localScale.y, player.transform.position.z);
 					player.isAlive = false;
 					player.isMoving = false;
-					player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, base.transform.position.y, player.gameObject.transform.position.z);
+					player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, transform.position.y, player.gameObject.transform.position.z);
 					player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
 					player.isFalling = false;
 					UI.ShowPanelMenu(showRetry: true, showCompleted: false);
 				}
-				else if ((!isBlack || player.cantDie) && base.transform.parent != null && collision.gameObject.tag == "transpHelper")
+				else if ((!isBlack || player.cantDie) && transform.parent != null && collision.gameObject.tag == "transpHelper")
 				{
-					StartCoroutine(base.transform.parent.GetComponent<parentBlockController>().DestroyPlatform());
+					StartCoroutine(transform.parent.GetComponent<parentBlockController>().DestroyPlatform());
 				}
 			}
 			else
@@ -47,8 +47,8 @@ public class blockController : MonoBehaviour
 				{
 					gameObject.GetComponent<AudioSource>().mute = true;
 				}
-				gameObject.transform.parent = base.transform.parent;
-				player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, base.transform.position.y, player.gameObject.transform.position.z);
+				gameObject.transform.parent = transform.parent;
+				player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, transform.position.y, player.gameObject.transform.position.z);
 				player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
 				player.isFalling = false;
 				Object.Instantiate(player.splashEffect, collision.contacts[0].point, player.splashEffect.transform.rotation);
@@ -58,6 +58,6 @@ public class blockController : MonoBehaviour
 
 	public void DestroyDelayed()
 	{
-		Object.Destroy(base.gameObject, 1.5f);
+		Object.Destroy(gameObject, 1.5f);
 	}
 }

@@ -11,7 +11,7 @@ public class destroyAfterSecondsAlpha : MonoBehaviour
 
 	private void Awake()
 	{
-		prevScale = base.transform.localScale;
+		prevScale = transform.localScale;
 	}
 
 	private void Start()
@@ -30,7 +30,7 @@ public class destroyAfterSecondsAlpha : MonoBehaviour
 	private IEnumerator Destroy()
 	{
 		yield return new WaitForSeconds(delayTime);
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 
 	private IEnumerator FadeOut()

@@ -25,15 +25,15 @@ public class effectsUI : MonoBehaviour
 			prevDeltatime = Time.unscaledDeltaTime;
 		}
 		float velocidadFade = ((Time.unscaledDeltaTime > 0f) ? Time.unscaledDeltaTime : prevDeltatime) / fadeInSpeed;
-		Vector3 originalPos = base.transform.position;
+		Vector3 originalPos = transform.position;
 		float i = 0f;
 		while (i < 1f)
 		{
-			Vector3 position = base.transform.position;
+			Vector3 position = transform.position;
 			GetComponent<CanvasGroup>().alpha = i;
 			if (useInitialApparition)
 			{
-				base.transform.position = new Vector3(originalPos.x, originalPos.y - 30f + i * 30f, originalPos.z);
+				transform.position = new Vector3(originalPos.x, originalPos.y - 30f + i * 30f, originalPos.z);
 			}
 			yield return null;
 			i += velocidadFade;
@@ -41,7 +41,7 @@ public class effectsUI : MonoBehaviour
 		GetComponent<CanvasGroup>().alpha = 1f;
 		if (useInitialApparition)
 		{
-			base.transform.position = originalPos;
+			transform.position = originalPos;
 		}
 		isBusy = false;
 	}
@@ -58,15 +58,15 @@ public class effectsUI : MonoBehaviour
 			prevDeltatime = Time.unscaledDeltaTime;
 		}
 		float velocidadFade = ((Time.unscaledDeltaTime > 0f) ? Time.unscaledDeltaTime : prevDeltatime) / fadeOutSpeed;
-		Vector3 originalPos = base.transform.position;
+		Vector3 originalPos = transform.position;
 		float i = 1f;
 		while (i > 0f)
 		{
-			Vector3 position = base.transform.position;
+			Vector3 position = transform.position;
 			GetComponent<CanvasGroup>().alpha = i;
 			if (useInitialApparition)
 			{
-				base.transform.position = new Vector3(originalPos.x, originalPos.y + 30f - i * 30f, originalPos.z);
+				transform.position = new Vector3(originalPos.x, originalPos.y + 30f - i * 30f, originalPos.z);
 			}
 			yield return null;
 			i -= velocidadFade;
@@ -74,15 +74,15 @@ public class effectsUI : MonoBehaviour
 		GetComponent<CanvasGroup>().alpha = 0f;
 		if (useInitialApparition)
 		{
-			base.transform.position = originalPos;
+			transform.position = originalPos;
 		}
-		if (base.gameObject.name.StartsWith("panel"))
+		if (gameObject.name.StartsWith("panel"))
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
-		else if (base.transform.parent.gameObject.name.StartsWith("panel"))
+		else if (transform.parent.gameObject.name.StartsWith("panel"))
 		{
-			base.transform.parent.gameObject.SetActive(value: false);
+			transform.parent.gameObject.SetActive(false);
 		}
 		isBusy = false;
 	}

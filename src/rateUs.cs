@@ -12,7 +12,7 @@ public class rateUs : MonoBehaviour
 
 	private void Awake()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		if (!PlayerPrefs.HasKey("INSTALLDATE"))
 		{
 			PlayerPrefs.SetString("INSTALLDATE", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
@@ -25,14 +25,14 @@ public class rateUs : MonoBehaviour
 		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"), CultureInfo.InvariantCulture);
 		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
 		{
-			base.gameObject.SetActive(value: true);
+			gameObject.SetActive(true);
 		}
 	}
 
 	public void Rate(int rating)
 	{
 		PlayerPrefs.SetInt("RATESCORE", rating);
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		if (rating >= minValueRating)
 		{
 			Application.OpenURL("market://details?id=" + PackageName);
