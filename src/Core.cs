@@ -79,8 +79,8 @@ public static class Core
 	{
 		try
 		{
-			float num = ((forceMinutesDif > 0f) ? forceMinutesDif : 1f);
-			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"), CultureInfo.InvariantCulture)).TotalMinutes >= num)
+			float minMinutes = (forceMinutesDif > 0f) ? forceMinutesDif : 1f;
+			if ((DateTime.UtcNow - Convert.ToDateTime(PlayerPrefs.GetString("PREVAD"), CultureInfo.InvariantCulture)).TotalMinutes >= minMinutes)
 			{
 				return true;
 			}

@@ -42,12 +42,12 @@ public class blockController : MonoBehaviour
 				splash.GetComponent<SpriteRenderer>().color = Core.GetSkinColor(PlayerPrefs.GetInt("SKIN"));
 				Vector3 position = collision.contacts[0].point;
 				position.y += 0.01f;
-				GameObject gameObject = Object.Instantiate(splash, position, splash.transform.rotation);
+				GameObject splashObject = Object.Instantiate(splash, position, splash.transform.rotation);
 				if (PlayerPrefs.GetInt("SOUND") != 1)
 				{
-					gameObject.GetComponent<AudioSource>().mute = true;
+					splashObject.GetComponent<AudioSource>().mute = true;
 				}
-				gameObject.transform.parent = transform.parent;
+				splashObject.transform.parent = transform.parent;
 				player.bounceBlockPos = new Vector3(player.gameObject.transform.position.x, transform.position.y, player.gameObject.transform.position.z);
 				player.bouncePos = new Vector3(player.gameObject.transform.position.x, player.gameObject.transform.position.y + player.maxBouceHeight, player.gameObject.transform.position.z);
 				player.isFalling = false;

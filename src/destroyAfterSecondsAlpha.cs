@@ -41,9 +41,8 @@ public class destroyAfterSecondsAlpha : MonoBehaviour
 		while (t < alphaTime)
 		{
 			t += Time.deltaTime;
-			float t2 = Mathf.Clamp01(t / alphaTime);
-			float a = Mathf.Lerp(1f, 0f, t2);
-			c.a = a;
+			float progress = Mathf.Clamp01(t / alphaTime);
+			c.a = Mathf.Lerp(1f, 0f, progress);
 			GetComponent<SpriteRenderer>().color = c;
 			yield return null;
 		}

@@ -29,7 +29,6 @@ public class effectsUI : MonoBehaviour
 		float i = 0f;
 		while (i < 1f)
 		{
-			Vector3 position = transform.position;
 			GetComponent<CanvasGroup>().alpha = i;
 			if (useInitialApparition)
 			{
@@ -62,7 +61,6 @@ public class effectsUI : MonoBehaviour
 		float i = 1f;
 		while (i > 0f)
 		{
-			Vector3 position = transform.position;
 			GetComponent<CanvasGroup>().alpha = i;
 			if (useInitialApparition)
 			{

@@ -22,8 +22,8 @@ public class rateUs : MonoBehaviour
 
 	private void ShowRatingPanel()
 	{
-		DateTime dateTime = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"), CultureInfo.InvariantCulture);
-		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - dateTime).TotalHours >= HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
+		DateTime installDate = Convert.ToDateTime(PlayerPrefs.GetString("INSTALLDATE"), CultureInfo.InvariantCulture);
+		if (!PlayerPrefs.HasKey("RATESCORE") && (DateTime.UtcNow - installDate).TotalHours >= HoursWaitingForRate && Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			gameObject.SetActive(true);
 		}

@@ -55,10 +55,10 @@ public class selfAdsCarroussel : MonoBehaviour
 					yield break;
 				}
 				t += Time.deltaTime;
-				float num = Mathf.Clamp01(t / fadeDuration);
-				float a = Mathf.Lerp(0f, 1f, num);
-				iconHolder.color = new Color(iconHolder.color.r, iconHolder.color.g, iconHolder.color.b, a);
-				nameHolder.color = new Color(nameHolder.color.r, nameHolder.color.g, nameHolder.color.b, a);
+				float progress = Mathf.Clamp01(t / fadeDuration);
+				float alpha = Mathf.Lerp(0f, 1f, progress);
+				iconHolder.color = new Color(iconHolder.color.r, iconHolder.color.g, iconHolder.color.b, alpha);
+				nameHolder.color = new Color(nameHolder.color.r, nameHolder.color.g, nameHolder.color.b, alpha);
 				yield return null;
 			}
 			yield return new WaitForSeconds(showDuration);
@@ -70,8 +70,8 @@ public class selfAdsCarroussel : MonoBehaviour
 					yield break;
 				}
 				t += Time.deltaTime;
-				float t2 = Mathf.Clamp01(t / fadeDuration);
-				float alpha = Mathf.Lerp(1f, 0f, t2);
+				float progress = Mathf.Clamp01(t / fadeDuration);
+				float alpha = Mathf.Lerp(1f, 0f, progress);
 				iconHolder.color = new Color(iconHolder.color.r, iconHolder.color.g, iconHolder.color.b, alpha);
 				nameHolder.color = new Color(nameHolder.color.r, nameHolder.color.g, nameHolder.color.b, alpha);
 				yield return null;
